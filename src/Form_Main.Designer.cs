@@ -235,6 +235,7 @@ namespace SYMELOR
             this.Controls.Add(this.button_convert);
             this.Controls.Add(this.button_w2XFileSelection);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
+            this.HelpButton = true;
             this.KeyPreview = true;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
