@@ -86,8 +86,8 @@ namespace SYMELOR
         }
 
         public System.Windows.Forms.Label label_OverWrite;
-        private System.Windows.Forms.Button button_Yes;
-        private System.Windows.Forms.Button button_No;
+        protected System.Windows.Forms.Button button_Yes;
+        protected System.Windows.Forms.Button button_No;
         private System.Windows.Forms.Button button_Cancel;
     }
 }

@@ -11,7 +11,7 @@ namespace SYMELOR
         }
 
         //上書き確認画面
-        //はい・いいえ・キャンセルボタン入力（結果は各ボタンのDialogResult）
+        //はい・いいえ・キャンセルボタン入力（結果は各ボタンのDialogResult、1ファイルの時はいいえなし）
         private void button_Click(object sender, EventArgs e)
         {
             string strLogLine = string.Format("[上書き確認画面]　{0}ボタン入力", ((Button)sender).Text);

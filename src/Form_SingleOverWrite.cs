@@ -1,21 +1,21 @@
-using System;
 using System.Windows.Forms;
 
 namespace SYMELOR
 {
-    public partial class Form_SingleOverWrite : Form
+    /// <summary>
+    /// The overwrite question for a single file: the dialog for several files without いいえ.
+    /// </summary>
+    public class Form_SingleOverWrite : Form_MultiOverWrite
     {
         public Form_SingleOverWrite()
         {
-            InitializeComponent();
+            button_Yes.Location = button_No.Location;
+            button_No.Visible = false;
         }
 
-        //上書き確認画面
-        //はい・キャンセルボタン入力（結果は各ボタンのDialogResult）
-        private void button_Click(object sender, EventArgs e)
+        public Label label_SingleOverWrite
         {
-            string strLogLine = string.Format("[上書き確認画面]　{0}ボタン入力", ((Button)sender).Text);
-            Form_Main.LogWrite(strLogLine);
+            get { return label_OverWrite; }
         }
     }
 }

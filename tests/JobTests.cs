@@ -274,6 +274,7 @@ namespace SYMELOR.Tests
             using (App app = new App())
             {
                 app.Start(DatOff);
+                Assert.True(app.Ui(() => app.Main.HelpButton));
                 Func<int> help = () => app.Ui(() =>
                 {
                     typeof(Form).GetMethod("OnHelpButtonClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(app.Main, new object[] { new CancelEventArgs() });
