@@ -82,7 +82,6 @@ namespace SYMELOR
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(632, 236);
-            this.ControlBox = false;
             this.Controls.Add(this.button_close);
             this.Controls.Add(this.checkBox_OverWrite);
             this.Controls.Add(this.label_SaveFolder);
