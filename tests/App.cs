@@ -144,27 +144,21 @@ namespace SYMELOR.Tests
             Ui(() => { b.Click -= h; return true; });
         }
 
-        /// <summary>Waits for a window other than the main one with a visible button of this text
-        /// (a message box's "Yes" or a form's "はい"), presses it and returns the window.</summary>
+        /// <summary>Waits until the window on top, other than the main one, has a visible button of
+        /// this text (a message box's "Yes" or a form's "はい"), presses it and returns the window.
+        /// A button counts once until its window is hidden: the file dialog's window comes back
+        /// for the next selection.</summary>
         public Form Answer(string button)
         {
-            Form form = Until(() => Ui(() =>
+            return Until(() => Ui(() =>
             {
-                foreach (Form f in Forms())
-                {
-                    Button b = f.Controls.OfType<Button>().FirstOrDefault(x => x.Text == button && x.Visible);
-                    // A button counts once until its window is hidden: the file dialog's window
-                    // comes back for the next selection.
-                    if (f != Main && b != null && f.Visible && pressed.Add(Tuple.Create(f, button)))
-                    {
-                        f.VisibleChanged += (s, e) => pressed.RemoveWhere(p => p.Item1 == f && !f.Visible);
-                        f.BeginInvoke(new Action(b.PerformClick));
-                        return f;
-                    }
-                }
-                return null;
+                Form f = Forms().LastOrDefault(x => x != Main && x.Visible);
+                Button b = f == null ? null : f.Controls.OfType<Button>().FirstOrDefault(x => x.Text == button && x.Visible);
+                if (b == null || !pressed.Add(Tuple.Create(f, button))) return null;
+                f.VisibleChanged += (s, e) => pressed.RemoveWhere(p => p.Item1 == f && !f.Visible);
+                f.BeginInvoke(new Action(b.PerformClick));
+                return f;
             }));
-            return form;
         }
 
         /// <summary>The open windows and the text of a message box, for a failure's message.</summary>
@@ -192,7 +186,8 @@ namespace SYMELOR.Tests
             Until(() => Ui(() => Get<Button>("button_w2XFileSelection").Enabled && Text("label_Status") == "待機中"));
         }
 
-        /// <summary>Walks the tree of the folder dialog down to the folder, selects it, presses OK.</summary>
+        /// <summary>Walks the tree of the folder dialog down to the folder, selects it, presses OK,
+        /// and waits until the settings screen shows it.</summary>
         public void PickFolder(string path)
         {
             string[] parts = path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
@@ -212,6 +207,7 @@ namespace SYMELOR.Tests
                 return true;
             }));
             Answer("OK");
+            Until(() => Text("label_SaveFolder") == path);
         }
 
         public static bool Closed<T>(App app) where T : Form
