@@ -279,6 +279,10 @@ namespace SYMELOR
                         label_mp4FileName.Text = Path.GetDirectoryName(SelectFileNames[0].ToString());
                     }
                 }
+                else
+                {
+                    label_ConvFileNum.Text = "";
+                }
                 label_w2xFile.Text = "W2Xファイルの総数："; 
 
             }
@@ -371,12 +375,12 @@ namespace SYMELOR
                         {
                             strdrv = Class_File_Load_Write.SaveFolder.Substring(0, 1);
                         }
-                        // Saveroot is a comma-separated list of drive letters. Each entry is
-                        // upper-cased before the comparison.
+                        // Saveroot is a comma-separated list of drive letters. Each entry and the
+                        // drive are upper-cased before the comparison.
                         string[] strwords2 = Class_File_Load_Write.Saveroot.Split(',');
                         for (int i = 0; i < strwords2.Length; i++)
                         {
-                            if (strdrv == strwords2[i].ToUpper())
+                            if (strdrv.ToUpper() == strwords2[i].ToUpper())
                             {
                                 saveok = 1;
                                 break;
@@ -556,8 +560,9 @@ namespace SYMELOR
             {
                 for (i = 0; i < SelectFileNum; ++i)
                 {
-                    // Each file starts with the stop flag cleared.
+                    // Each file starts with the stop flag cleared and no output name of its own.
                     m_ConvStopFlag = 0;
+                    strMp4FileName = "";
                     // Every file is tried as a JPEG container first. Only NOTJPEGW2X falls through
                     // to the H.264 split below.
                     ENCODE_RESULT errcd = encode_JPEGW2X((string)SelectFileNames[i], m_SavePath, false);
@@ -640,6 +645,7 @@ namespace SYMELOR
                             {
                                 Wait_Picture();
                             }));
+                            m_OverWriteFlag = 0;
                             return;
                         }
                         continue;
@@ -1161,6 +1167,10 @@ namespace SYMELOR
                     ps.BeginErrorReadLine();
                     //プロセス終了待ち
                     ps.WaitForExit();
+                    // The exit status is kept before the process is released. Anything but 0
+                    // means that ffmpeg made no usable MP4.
+                    int spi = ps.ExitCode;
+                    ps.Close();
                     //変換フラグOFF
                     m_ConvFlag = 0;
                     swConv.Stop();
@@ -1226,6 +1236,12 @@ namespace SYMELOR
                         LogWrite(strLogLine);
                         return;
                     }
+                    // A failed encoder ends the batch through the handler below, which removes
+                    // its output.
+                    if (spi != 0)
+                    {
+                        throw new Exception("MP4変換プログラムでMP4ファイルが生成されませんでした。");
+                    }
 
                     TimeSpan ts = ts0 + ts1;
                     this.Invoke(new MethodInvoker(delegate ()
@@ -1263,9 +1279,9 @@ namespace SYMELOR
                 }));
                 if (File.Exists(strDstFileName)) File.Delete(strDstFileName);
                 if (File.Exists(strTempFileName)) File.Delete(strTempFileName);
-                if (File.Exists(Path.ChangeExtension((string)SelectFileNames[i], ".mp4")))
+                if (File.Exists(strMp4FileName))
                 {
-                    File.Delete(Path.ChangeExtension((string)SelectFileNames[i], ".mp4"));
+                    File.Delete(strMp4FileName);
                 }
                 if (i == 0)
                 {
@@ -1285,6 +1301,7 @@ namespace SYMELOR
                 {
                     Wait_Picture();
                 }));
+                m_OverWriteFlag = 0;
                 strLogLine = string.Format("[NG]  {0} → {1}  MP4変換中に異常がありました。　[ {2} ]", SelectFileNames[i], strMp4FileName, ex.Message);
                 LogWrite(strLogLine);
             }
@@ -1366,7 +1383,7 @@ namespace SYMELOR
             String strTempFileName  = "";
             m_FilePath_avi = "";
             string strLogLine = "";
-            m_ConvFileNumBuffer = "";
+            m_ConvFileNumBuffer = label_ConvFileNum.Text;
 
             Stream src = null;
             string tempdir = "";

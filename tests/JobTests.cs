@@ -51,6 +51,12 @@ namespace SYMELOR.Tests
                 Assert.Equal(app.Dir, app.Text("label_mp4FileName"));
                 app.WaitLog("[NG]　W2Xファイルではないファイル(d.W2x)が選択されています。");
                 Assert.Contains(app.Log(), l => l.Contains("[NG]　W2Xファイルではないファイル(b.txt)が選択されています。"));
+
+                // Choosing again, with no W2X among the files, leaves nothing to convert.
+                app.Select(new[] { Path.Combine(app.Dir, "b.txt") }, "OK");
+                Assert.Equal("", app.Text("label_ConvFileNum"));
+                app.Press("button_convert", "OK");
+                app.WaitLog("[NG]　W2Xファイルが選択されていません。");
             }
         }
     
@@ -92,6 +98,23 @@ namespace SYMELOR.Tests
                 app.Convert();
                 Assert.Equal("h264,video\naac,audio", App.Probe(Path.Combine(outDir, "rec.mp4"), "-show_entries stream=codec_name,codec_type"));
                 app.WaitLog("上書きあり");
+
+                // An unexpected error (here the console log can't be written) leaves the file of
+                // that name beside the source alone.
+                File.WriteAllText(Path.Combine(app.Dir, "rec.mp4"), "keep");
+                string console = Path.Combine(App.ExeDir, "CONSOLEDATA", "ConsoleData.log");
+                File.Delete(console);
+                Directory.CreateDirectory(console);
+                try
+                {
+                    app.Convert("OK");
+                }
+                finally
+                {
+                    Directory.Delete(console);
+                }
+                app.WaitLog("MP4変換中に異常がありました。");
+                Assert.Equal("keep", File.ReadAllText(Path.Combine(app.Dir, "rec.mp4")));
             }
         }
 
@@ -114,6 +137,14 @@ namespace SYMELOR.Tests
                 Assert.InRange(double.Parse(App.Probe(mp4, "-select_streams a -show_entries stream=duration"), CultureInfo.InvariantCulture), 1.9, 2.2);
                 Assert.Empty(Directory.GetFiles(app.Dir, "temp.*"));
                 app.WaitLog("[OK]  変換終了");
+
+                // A recording that ffmpeg can't convert (here an empty one) is reported, not counted.
+                string empty = Path.Combine(app.Dir, "empty.w2x");
+                File.WriteAllText(empty, "");
+                app.Select(new[] { empty });
+                app.Convert("OK");
+                Assert.Equal("1", app.Text("label_ConvFileNum"));
+                Assert.False(File.Exists(Path.ChangeExtension(empty, ".mp4")));
             }
         }
 
@@ -223,6 +254,18 @@ namespace SYMELOR.Tests
                 Assert.Equal("old", File.ReadAllText(avi));
                 app.Convert("はい");
                 Assert.Equal("mjpeg", App.Probe(avi, "-select_streams v -show_entries stream=codec_name"));
+
+                // はい holds for its own batch only, even one that fails (an image file without
+                // images): いいえ next time keeps the files.
+                string bad = Path.Combine(app.Dir, "bad.w2x");
+                File.WriteAllText(bad, "JPGu");
+                File.WriteAllText(Path.ChangeExtension(bad, ".avi"), "old");
+                app.Select(new[] { bad });
+                app.Convert("はい", "OK");
+                File.WriteAllText(avi, "old");
+                app.Select(new[] { cam, rec });
+                app.Convert("いいえ");
+                Assert.Equal("old", File.ReadAllText(avi));
             }
         }
 
