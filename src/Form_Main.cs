@@ -71,7 +71,7 @@ namespace SYMELOR
         /// <summary>
         /// The expected spacing between images, and also the tolerance for skip and dup.
         /// </summary>
-        private const long FRAME_INTERVAL_ms = (long) 500;
+        private const long FRAME_INTERVAL_ms = 500;
 
         public static int SelectFileNum = 0;
         /// <summary>
@@ -227,7 +227,6 @@ namespace SYMELOR
         //W2Xファイルの選択ボタン入力
         private void button_w2XFileSelection_Click(object sender, EventArgs e)
         {
-            string str;
             string strLogLine = "[MAIN画面]　画像選択ボタン入力";
             LogWrite(strLogLine);
 
@@ -263,8 +262,7 @@ namespace SYMELOR
                     {
                         // 正しい拡張子のファイルがあれば
                         SelectFileNames.Add(openFileDialog_w2x.FileNames[i]);
-                        str = (string)SelectFileNames[SelectFileNames.Count - 1];
-                        listBox_w2xFileName.Items.Add(str);
+                        listBox_w2xFileName.Items.Add(openFileDialog_w2x.FileNames[i]);
                     }
                 }
                 // 数を表示
@@ -860,7 +858,6 @@ namespace SYMELOR
                     int b1 = fsSrc.ReadByte();
                     int b2 = fsSrc.ReadByte();
 
-                    int dwJpegIndex = 0;
                     int dwAudioIndex = 0;
                     bool bEndOfFile = false;
                     for (;;)
@@ -893,7 +890,6 @@ namespace SYMELOR
                             bKeepVideoPhase = true;
                             bKeepAudioPhase = false;
                             msVideoBuffer.SetLength(0);
-                            dwJpegIndex++;
                         }
                         else if (b0 == 0 && b1 == 0 && b2 == 0 && i3 == 0x02)
                         {
@@ -1418,8 +1414,7 @@ namespace SYMELOR
             }
 
             //出力ファイルのドライブの空き領域判定用
-            string strdrv = out_path;
-            DriveInfo drvino = new DriveInfo(strdrv);
+            DriveInfo drvino = new DriveInfo(out_path);
             FileInfo fileinfo = new FileInfo(w2x_file);
             if (drvino.IsReady == false)
             {
@@ -1581,7 +1576,6 @@ namespace SYMELOR
                 //(ビデオとオーディオに分ける)して、一時ディレクトリにファイルを作成する
                 int b0 = 0;
                 int b1 = 0;
-                int ptsVideoNum = 0;
                 int dwWaveCh = 0;
 
                 while (true)
@@ -1652,8 +1646,7 @@ namespace SYMELOR
                         // if it comes before that image's FF D9.
                         if (iTChkPhase != enumTCheckPhase.TCHK_FIN)
                         {
-                            bool bCatchTS;
-                            bCatchTS = false;
+                            bool bCatchTS = false;
                             switch (iTChkPhase)
                             {
                                 case enumTCheckPhase.TCHK_IDLE:
@@ -1683,7 +1676,7 @@ namespace SYMELOR
                                     // a length of 32 leaves 31 here, and the decrement below makes
                                     // it 30, one per payload byte. The phase moves to FIN once the
                                     // payload is used up.
-                                    tsWaitCount = (int)b1;
+                                    tsWaitCount = b1;
                                     tsWaitCount--;
                                     // A length byte of zero ends the search for this image at
                                     // once. No timestamp is recorded and no skip or dup decision
@@ -1888,7 +1881,6 @@ namespace SYMELOR
                             // when sorted as text.
                             strJpegFileName = tempdir + "\\" + (ptsJpegNum).ToString("D8") +
                                                                                      ".jpg";
-                            ptsVideoNum++;
                             fsJpegThrough = null;
                             try
                             {
@@ -2022,10 +2014,9 @@ namespace SYMELOR
                 ps.StartInfo.RedirectStandardError = true;
                 ps.ErrorDataReceived += new DataReceivedEventHandler(p_ErrorDataReceived);
 
-                String sCommand;
                 // Arg_JPGTOAVI receives the folder of numbered images as {0}, the wave file as {1}
                 // and the output as {2}. strTempFileName was last set to temp.wav in tempdir.
-                sCommand = String.Format(Class_File_Load_Write.Arg_JPGTOAVI, tempdir, strTempFileName, m_FilePath_avi);
+                String sCommand = String.Format(Class_File_Load_Write.Arg_JPGTOAVI, tempdir, strTempFileName, m_FilePath_avi);
                 ps.StartInfo.Arguments = sCommand;
 
                 //変換フラグON
