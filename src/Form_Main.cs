@@ -375,10 +375,10 @@ namespace SYMELOR
                         }
                         // Saveroot is a comma-separated list of drive letters. Each entry and the
                         // drive are upper-cased before the comparison.
-                        string[] strwords2 = Class_File_Load_Write.Saveroot.Split(',');
-                        for (int i = 0; i < strwords2.Length; i++)
+                        string[] strSaveroots = Class_File_Load_Write.Saveroot.Split(',');
+                        for (int i = 0; i < strSaveroots.Length; i++)
                         {
-                            if (strdrv.ToUpper() == strwords2[i].ToUpper())
+                            if (strdrv.ToUpper() == strSaveroots[i].ToUpper())
                             {
                                 saveok = 1;
                                 break;
@@ -399,7 +399,7 @@ namespace SYMELOR
                         else
                         {
                             saveok = 0;
-                            int strover = 0;
+                            int fileexist = 0;
                             if (Class_File_Load_Write.SaveCheckStatus == false)
                             {
                                 // Without a fixed folder, all outputs go to the folder of the
@@ -430,20 +430,20 @@ namespace SYMELOR
                                     }
                                     if (bRet)
                                     {
-                                        strover = 1;
+                                        fileexist = 1;
                                         break;
                                     }
                                 }
-                                if (strover == 1)
+                                if (fileexist == 1)
                                 {
                                     if (SelectFileNum != 1)
                                     {
                                         // Yes overwrites every existing output. No converts but
                                         // keeps existing files. Cancel returns before anything has
                                         // started.
-                                        Form_MultiOverWrite s = new Form_MultiOverWrite();
-                                        s.label_OverWrite.Text = "    同名のMP4/AVI ファイルが存在します。\r\n    変換を実行して上書きしますか？\r\n\r\n    [はい] ： 同名のMP4/AVIファイルに上書きします。\r\n    [いいえ] ： 上書きしません。(変換しません。)\r\n    [キャンセル] ： 変換を止めてMAIN画面に戻ります。";
-                                        result = s.ShowDialog();
+                                        Form_MultiOverWrite multiOverWriteForm = new Form_MultiOverWrite();
+                                        multiOverWriteForm.label_OverWrite.Text = "    同名のMP4/AVI ファイルが存在します。\r\n    変換を実行して上書きしますか？\r\n\r\n    [はい] ： 同名のMP4/AVIファイルに上書きします。\r\n    [いいえ] ： 上書きしません。(変換しません。)\r\n    [キャンセル] ： 変換を止めてMAIN画面に戻ります。";
+                                        result = multiOverWriteForm.ShowDialog();
                                         if (result == DialogResult.Yes)
                                         {
                                             m_OverWriteFlag = 1;
@@ -456,7 +456,7 @@ namespace SYMELOR
                                     else
                                     {
                                         // The single-file dialog offers only Yes and Cancel.
-                                        Form_SingleOverWrite s1 = new Form_SingleOverWrite();
+                                        Form_SingleOverWrite singleOverWriteForm = new Form_SingleOverWrite();
                                         // ChangeExtension adds the dot when it is missing, so
                                         // "mp4" and ".mp4" give the same name.
                                         string sFileName = Path.ChangeExtension(Path.GetFileName(SelectFileNames[0].ToString()), "mp4");
@@ -467,8 +467,8 @@ namespace SYMELOR
                                             sFileName = Path.ChangeExtension(Path.GetFileName(SelectFileNames[0].ToString()), "avi");
                                             sExt = "同名のAVIファイル";
                                         }
-                                        s1.label_SingleOverWrite.Text = string.Format("    {0}({1})が存在します。\r\n    変換を実行して上書きしますか？\r\n\r\n    [はい] ： {1}ファイルに上書きします。\r\n    [キャンセル] ： 変換を止めてメイン画面に戻ります。", sExt, sFileName);
-                                        result = s1.ShowDialog();
+                                        singleOverWriteForm.label_SingleOverWrite.Text = string.Format("    {0}({1})が存在します。\r\n    変換を実行して上書きしますか？\r\n\r\n    [はい] ： {1}ファイルに上書きします。\r\n    [キャンセル] ： 変換を止めてメイン画面に戻ります。", sExt, sFileName);
+                                        result = singleOverWriteForm.ShowDialog();
                                         if (result == DialogResult.Yes)
                                         {
                                             m_OverWriteFlag = 1;
@@ -534,8 +534,8 @@ namespace SYMELOR
                 // Only one help window opens while the flag is 0. Nothing in this form sets it
                 // back.
                 HelpViewFlag = 1;
-                Form_Help wh = new Form_Help();
-                wh.Show();
+                Form_Help helpForm = new Form_Help();
+                helpForm.Show();
             }
         }
 
@@ -862,18 +862,18 @@ namespace SYMELOR
                     bool bEndOfFile = false;
                     for (;;)
                     {
-                        int i3 = fsSrc.ReadByte();
-                        if (i3 < 0)
+                        int b3 = fsSrc.ReadByte();
+                        if (b3 < 0)
                         {
                             bEndOfFile = true;
                             break;
                         }
                         // 00 00 00 01 starts a new video unit and 00 00 00 02 starts audio. Each
                         // unit is buffered and, at the next marker, written to the output chosen
-                        // by the phase at its start. The window b0..b2 plus i3 holds the last four
+                        // by the phase at its start. The window b0..b2 plus b3 holds the last four
                         // bytes. Only b0 leaves the window each step, so bytes reach the buffer
                         // three steps after they are read.
-                        if (b0 == 0 && b1 == 0 && b2 == 0 && i3 == 0x01)
+                        if (b0 == 0 && b1 == 0 && b2 == 0 && b3 == 0x01)
                         {
                             //フレーム終了（ビデオファイル出力
                             if(msVideoBuffer.Length > 0)
@@ -891,13 +891,13 @@ namespace SYMELOR
                             bKeepAudioPhase = false;
                             msVideoBuffer.SetLength(0);
                         }
-                        else if (b0 == 0 && b1 == 0 && b2 == 0 && i3 == 0x02)
+                        else if (b0 == 0 && b1 == 0 && b2 == 0 && b3 == 0x02)
                         {
                             //オーディオ＋フレーム終了
                             b0 = fsSrc.ReadByte();
                             b1 = fsSrc.ReadByte();
                             b2 = fsSrc.ReadByte();
-                            i3 = fsSrc.ReadByte();
+                            b3 = fsSrc.ReadByte();
 
                             //フレーム終了（ビデオファイル出力
                             if (msVideoBuffer.Length > 0)
@@ -954,7 +954,7 @@ namespace SYMELOR
                         msVideoBuffer.WriteByte((byte)(b0 & 0xff));
                         b0 = b1;
                         b1 = b2;
-                        b2 = i3;
+                        b2 = b3;
 
                         if (m_ConvStopFlag == 1) break;
                     }
@@ -1165,7 +1165,7 @@ namespace SYMELOR
                     ps.WaitForExit();
                     // The exit status is kept before the process is released. Anything but 0
                     // means that ffmpeg made no usable MP4.
-                    int spi = ps.ExitCode;
+                    int exitCode = ps.ExitCode;
                     ps.Close();
                     //変換フラグOFF
                     m_ConvFlag = 0;
@@ -1234,7 +1234,7 @@ namespace SYMELOR
                     }
                     // A failed encoder ends the batch through the handler below, which removes
                     // its output.
-                    if (spi != 0)
+                    if (exitCode != 0)
                     {
                         throw new Exception("MP4変換プログラムでMP4ファイルが生成されませんでした。");
                     }
@@ -1576,7 +1576,7 @@ namespace SYMELOR
                 //(ビデオとオーディオに分ける)して、一時ディレクトリにファイルを作成する
                 int b0 = 0;
                 int b1 = 0;
-                int dwWaveCh = 0;
+                int dwAudioIndex = 0;
 
                 while (true)
                 {
@@ -1924,7 +1924,7 @@ namespace SYMELOR
                                 // The header is written once, before the first audio frame's data.
                                 // Its two length fields hold placeholders until the patch after
                                 // the loop.
-                                if (dwWaveCh++ == 0)
+                                if (dwAudioIndex++ == 0)
                                 {
                                     //WAVEヘッダ書き込み
                                     stream_write(fsAudioThrough, "RIFF");		//id
@@ -2047,18 +2047,18 @@ namespace SYMELOR
                     ps.BeginErrorReadLine();
                     //プロセス終了待ち
                     ps.WaitForExit();
-                    int spi;
+                    int exitCode;
                     lock (this)
                     {
-                        // spi stays -1 unless the process is seen to have exited, and -1 is
+                        // exitCode stays -1 unless the process is seen to have exited, and -1 is
                         // handled as a failed conversion. Closing and nulling ps inside the lock
                         // keeps Conv_Stop from killing a process that is already closed.
-                        spi = -1;
+                        exitCode = -1;
                         for (int i = 0; i < 10; i++)
                         {
                             if (ps.HasExited)
                             {
-                                spi = ps.ExitCode;
+                                exitCode = ps.ExitCode;
                                 break;
                             }
                         }
@@ -2068,7 +2068,7 @@ namespace SYMELOR
                         m_ConvFlag = 0;
                     }
                     //出力ファイルなければ中止　または　ffmpegのexitstatusが0以外なら中止
-                    if (File.Exists(m_FilePath_avi) != true || spi != 0)
+                    if (File.Exists(m_FilePath_avi) != true || exitCode != 0)
                     {
                         if (m_ConvStopFlag == 1)
                         {
